@@ -156,7 +156,7 @@ namespace KBiFamilBD.Tests
             {
                 Console.SetOut(oConsola);
             }
-            Assert.Contains("ActualizarSalidas NOMINA ADMIN", oSalida.ToString());
+            Assert.Contains("ADMIN: ActualizarSalidas NOMINA", oSalida.ToString());
 
             object oDataOut;
             g_kbi.BuscarPathProgramaArreglo(new object[] { "NOMINA" }, "-p", "A", "ADMIN", out oDataOut);

@@ -143,7 +143,7 @@ namespace KBiFamilServer
 
         public void ActualizarSalidas(string pStCodProg)
         {
-            Registrar("ActualizarSalidas " + pStCodProg + " " + g_usuario);
+            Registrar("ActualizarSalidas " + pStCodProg);
         }
 
         public void BuscarPathProgramaArreglo(object[] pArrPrograma, string pStParams, string pStTipUsua, string pStCodUsua, out object[] pDataOUT)
