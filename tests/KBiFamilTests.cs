@@ -71,6 +71,9 @@ namespace KBiFamilBD.Tests
             Assert.Equal(1, Login("", out aoDataOut, out pStError));
             Assert.Contains("clave no valido", pStError);
             Assert.Empty(aoDataOut);
+            g_host.Abort();
+            object oDataOut;
+            Assert.Equal(1, g_kbi.ProgramLogin(new object[] { "ADMIN", "clave" }, out oDataOut, out pStError));
         }
 
         [Fact]

@@ -338,7 +338,7 @@ namespace KBiFamilBD
 
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
                 
             }
 
@@ -347,7 +347,7 @@ namespace KBiFamilBD
 
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (Exception exception)
             {
