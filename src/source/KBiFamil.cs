@@ -182,10 +182,10 @@ namespace KBiFamilBD
                 return com.AS_DataRequest(ProviderName, aoData);
 
             }
-            catch (TimeoutException FaultException)
+            catch (TimeoutException ex)
             {
 
-                throw new COMException(FaultException.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + Message);
             }
             catch (Exception exception)
             {
@@ -211,9 +211,9 @@ namespace KBiFamilBD
                 return com.AS_GetProviderNames();
 
             }
-            catch (TimeoutException FaultException)
+            catch (TimeoutException ex)
             {
-                throw new COMException(FaultException.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + Message);
             }
             catch (Exception exception)
             {
@@ -242,10 +242,10 @@ namespace KBiFamilBD
                 return com.AS_GetParams(ProviderName, ref OwnerData);
 
             }
-            catch (TimeoutException FaultException)
+            catch (TimeoutException ex)
             {
 
-                throw new COMException(FaultException.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + Message);
             }
             catch (Exception exception)
             {
@@ -271,9 +271,9 @@ namespace KBiFamilBD
                 return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
 
             }
-            catch (TimeoutException FaultException)
+            catch (TimeoutException ex)
             {
-                throw new COMException(FaultException.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + Message);
             }
             catch (Exception exception)
             {
@@ -300,10 +300,10 @@ namespace KBiFamilBD
 
 
             }
-            catch (TimeoutException FaultException)
+            catch (TimeoutException ex)
             {
 
-                throw new COMException(FaultException.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + Message);
             }
             catch (Exception exception)
             {
