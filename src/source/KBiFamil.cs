@@ -500,8 +500,7 @@ namespace KBiFamilBD
             try
             {
                 object[] adata_in = (object[])pDataIN;
-                int pintRet = com.GenerarRMT(adata_in);
-                return pintRet;
+                return com.GenerarRMT(adata_in);
             }
             catch (FaultException ex)
             {
